@@ -1,0 +1,14 @@
+using System;
+
+using DORLERO.Core.Web;
+
+namespace DORLERO.Web
+{
+    [Serializable]
+	public class FieldProfile: FieldProfileBase {
+		public string Sort = string.Empty;
+		
+		public FieldProfile(){
+		}
+	}
+}
