@@ -1,6 +1,4 @@
 using DORLERO.Core.Data;
-using DORLERO.Core.Web.UI.WebControls;
-using DORLERO.Core.Utility;
 
 namespace DORLERO.Data {
 	public class Field : FieldBase {

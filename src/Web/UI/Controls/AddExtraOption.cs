@@ -6,7 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 using AjaxControlToolkit;
 
 using DORLERO.Web.UI;
-using DORLERO.Core.Utility;
 using DORLERO.Web.UI.Controls;
 using AjaxControlToolkit.Design;
 using DORLERO.Core.Security.Cryptography;
@@ -344,8 +343,6 @@ namespace DORLERO.Web.UI.Controls {
 				list.Items.Add(ClientState);
 			}
 		}
-	}
-	internal class AddExtraOptionDesigner : ExtenderControlBaseDesigner<AddExtraOptionExtender> {
 	}
 	
 }
