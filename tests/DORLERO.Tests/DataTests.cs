@@ -1,9 +1,13 @@
 using System;
 using DORLERO.Core.Data;
 using DORLERO.Data;
+using System.Web.UI.WebControls;
 using Xunit;
 
 namespace DORLERO.Tests {
+	using Core = DORLERO.Data.Core;
+	using Table = DORLERO.Data.Table;
+
 	public class DataTests {
 		[Theory]
 		[InlineData(DbmsType.Odbc, "?", "?", "?")]
@@ -30,6 +34,51 @@ namespace DORLERO.Tests {
 				builder.GetSqlCommand(table, SqlType.Delete, true, "", ""));
 			Assert.Equal("SELECT COUNT(*) FROM Items WHERE Active = 1 AND (Seq > 1) GROUP BY ID HAVING COUNT(*) > 0",
 				builder.GetCountSqlCommand(table, "Seq > 1"));
+		}
+
+		[Theory]
+		[InlineData("=,,", AdvancedSearchType.Equal)]
+		[InlineData("LIKE,',%", AdvancedSearchType.Starting)]
+		[InlineData("LIKE,%,%", AdvancedSearchType.Contains)]
+		[InlineData("BETWEEN,,", AdvancedSearchType.Between)]
+		[InlineData("~,,", AdvancedSearchType.None)]
+		[InlineData("=", AdvancedSearchType.None)]
+		[InlineData(null, AdvancedSearchType.None)]
+		public void AdvancedSearchTypeComesFromTheOperatorString(string op, AdvancedSearchType expected) {
+			Assert.Equal(expected, Core.GetAdvancedSearchType(op));
+		}
+
+		[Theory]
+		[InlineData("AND,,", AdvancedSearchCond.And)]
+		[InlineData("OR,,", AdvancedSearchCond.Or)]
+		[InlineData("OR", AdvancedSearchCond.None)]
+		public void AdvancedSearchCondComesFromTheConditionString(string cond, AdvancedSearchCond expected) {
+			Assert.Equal(expected, Core.GetAdvancedSearchCond(cond));
+		}
+
+		[Theory]
+		[InlineData(AdvancedSearchType.Contains, "LIKE", "%", "%")]
+		[InlineData(AdvancedSearchType.Starting, "LIKE", "", "%")]
+		[InlineData(AdvancedSearchType.None, "", "", "")]
+		public void AdvancedSearchParmGivesOperatorAndAffixes(AdvancedSearchType type, string op, string prefix, string suffix) {
+			Core.SearchParm parm = Core.SetAdvancedSearchParm(type);
+			Assert.Equal(new[] { op, prefix, suffix }, new[] { parm.Operator, parm.Prefix, parm.Suffix });
+		}
+
+		[Fact]
+		public void ChangeTypeHandlesNullablesAndKeepsWhatDoesNotConvert() {
+			Assert.Equal(5, Core.ChangeType("5", typeof(int?)));
+			Assert.Null(Core.ChangeType(null, typeof(int?)));
+			Assert.Equal("abc", Core.ChangeType("abc", typeof(int)));
+			Assert.Throws<ArgumentNullException>(() => Core.ChangeType("5", null));
+		}
+
+		[Fact]
+		public void GridViewEditRowIsTheRowBeingEdited() {
+			GridView grid = new GridView { DataSource = new[] { new { A = 1 }, new { A = 2 } }, EditIndex = 1 };
+			grid.DataBind();
+			Assert.Same(grid.Rows[1], Core.GetGridViewEditRow(grid));
+			Assert.Null(Core.GetGridViewEditRow(null));
 		}
 	}
 }
