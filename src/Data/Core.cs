@@ -212,12 +212,12 @@ namespace DORLERO.Data {
 						if (m.Success) {
 							dataSourceDir2 = m.Groups[2].Value;
 							string serverMapPath =
-								System.Web.HttpContext.Current.Server.MapPath("~\\" +
+								System.Web.HttpContext.Current.Server.MapPath("~/" +
 								dataSourceDir2);
 							newPath = dataSourcePath.Substring(0,
 								m.Groups[1].Index) + serverMapPath +
 								dataSourcePath.Substring(m.Groups[2].Index +
-								dataSourceDir2.Length + 1);
+								dataSourceDir2.Length);
 						} else {
 							newPath = dataSourcePath;
 						}

@@ -60,11 +60,13 @@ namespace DORLERO.Tests {
 		[InlineData("USPhoneValidator", "", true)]
 		[InlineData("USZipCodeValidator", "12345-6789", true)]
 		[InlineData("USZipCodeValidator", "1234", false)]
+		[InlineData("USZipCodeValidator", "", true)]
 		[InlineData("USSSNValidator", "123-45-6789", true)]
 		[InlineData("USSSNValidator", "123-45-6789 ", false)]
 		[InlineData("USSSNValidator", "", true)]
 		[InlineData("CreditCardValidator", "4111-1111 1111-1111", true)]
 		[InlineData("CreditCardValidator", "4111111111111112", false)]
+		[InlineData("CreditCardValidator", "0000000000000b", false)]
 		[InlineData("CreditCardValidator", "", true)]
 		[InlineData("EmailValidator", "a.b@c.com", true)]
 		[InlineData("EmailValidator", "a.b.com", false)]
@@ -84,10 +86,22 @@ namespace DORLERO.Tests {
 		}
 
 		[Theory]
+		[InlineData("USDateValidator", "12.31.2020", true)]
+		[InlineData("USDateValidator", "12x31x2020", false)]
+		[InlineData("DateValidator", "2020x12x31", false)]
+		[InlineData("EuroDateValidator", "31x12x2020", false)]
+		public void DateSeparatorIsMatchedAsText(string validator, string text, bool valid) {
+			DateBaseValidator v = (DateBaseValidator)Activator.CreateInstance(typeof(BaseValidator).Assembly.GetType("DORLERO.Web.UI.WebControls." + validator));
+			v.DateSeparator = ".";
+			Assert.Equal(valid, IsValid(v, new TextBox { Text = text }));
+		}
+
+		[Theory]
 		[InlineData("1", true)]
 		[InlineData("10.5", false)]
 		[InlineData("0.5", false)]
 		[InlineData("x", false)]
+		[InlineData(" ", true)]
 		public void RangeValidatorTakesBothBoundsInclusive(string text, bool valid) {
 			Assert.Equal(valid, IsValid(new RangeValidator { MinimumValue = 1, MaximumValue = 10 }, new TextBox { Text = text }));
 		}

@@ -165,10 +165,9 @@ namespace DORLERO.Web.UI.WebControls
             {
                 return true;
             }
-            // DateSeparator goes into the pattern without escaping, so a regex metacharacter such
-            // as "." matches any character. An optional trailing time of the form h:m or h:m:s is
-            // allowed, but its values are not range-checked.
-            Regex regexp = new Regex(@"^(?<month>\d{1,2})" + DateSeparator + @"(?<day>\d{1,2})" + DateSeparator + @"(?<year>\d{1,4})(\s\d{1,2}:\d{1,2}(:\d{1,2})?)?\s*$");
+            // An optional trailing time of the form h:m or h:m:s is allowed, but its values are not
+            // range-checked.
+            Regex regexp = new Regex(@"^(?<month>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<day>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<year>\d{1,4})(\s\d{1,2}:\d{1,2}(:\d{1,2})?)?\s*$");
             return checkdate(regexp, Str);
         }
     }
@@ -191,7 +190,7 @@ namespace DORLERO.Web.UI.WebControls
             {
                 return true;
             }
-            Regex regexp = new Regex(@"^(?<year>\d{1,4})" + DateSeparator + @"(?<month>\d{1,2})" + DateSeparator + @"(?<day>\d{1,2})(\s\d{1,2}:\d{1,2}(:\d{1,2})?)?\s*$");
+            Regex regexp = new Regex(@"^(?<year>\d{1,4})" + Regex.Escape(DateSeparator) + @"(?<month>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<day>\d{1,2})(\s\d{1,2}:\d{1,2}(:\d{1,2})?)?\s*$");
             return checkdate(regexp, Str);
         }
     }
@@ -214,7 +213,7 @@ namespace DORLERO.Web.UI.WebControls
             {
                 return true;
             }
-            Regex regexp = new Regex(@"^(?<day>\d{1,2})" + DateSeparator + @"(?<month>\d{1,2})" + DateSeparator + @"(?<year>\d{1,4})(\s\d{1,2}:\d{1,2}(:\d{1,2})?)?\s*$");
+            Regex regexp = new Regex(@"^(?<day>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<month>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<year>\d{1,4})(\s\d{1,2}:\d{1,2}(:\d{1,2})?)?\s*$");
             return checkdate(regexp, Str);
         }
     }
@@ -317,8 +316,10 @@ namespace DORLERO.Web.UI.WebControls
 
             Regex regexp = new Regex(@"^\d{5}((-| )\d{4})?$");
 
-            // Unlike the other validators, this one has no empty-input shortcut, so empty text
-            // fails the pattern.
+            if (string.IsNullOrEmpty(Str)) //如果为空,直接返回真
+            {
+                return true;
+            }
             return regexp.IsMatch(Str);
         }
     }
@@ -389,9 +390,9 @@ namespace DORLERO.Web.UI.WebControls
 
             Str = Str.Replace(" ", "");
 
-            // The pattern has no anchors, so it only needs 13 to 16 consecutive digits somewhere
-            // in the string, and every character still goes into the sum.
-            Regex regexp = new Regex(@"\d{13,16}");
+            // The whole stripped string must be 13 to 16 digits, since every character goes into
+            // the sum.
+            Regex regexp = new Regex(@"^\d{13,16}$");
 
 
             Match found = regexp.Match(Str);
@@ -582,10 +583,13 @@ namespace DORLERO.Web.UI.WebControls
         // 添加服务器端验证函数
         protected override bool EvaluateIsValid()
         {
-            // Empty input does not parse, so it fails here, unlike most validators in this file.
             String Str;
 
             Str = TxtBox.Text.Trim();
+            if (string.IsNullOrEmpty(Str)) //如果为空,直接返回真
+            {
+                return true;
+            }
 
             double intValue;
 
