@@ -12,6 +12,8 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Globalization;
 
+[assembly: WebResource("DORLERO.Web.UI.Controls.CascadingDropDown.CascadingDropDownBehavior.js", "text/javascript")]
+
 namespace DORLERO.Web.UI.Controls {
 	[Designer(typeof(CascadingDropDownDesigner))]
 	[RequiredScript(typeof(CommonToolkitScripts))]
