@@ -12,7 +12,8 @@ using Xunit;
 
 namespace DORLERO.Tests {
 	/// <summary>
-	/// The example site, started with examples/serve as the README says, and stopped after the tests.
+	/// The example site, started with examples/serve as the README says on a database made anew from
+	/// its seed, and stopped after the tests.
 	/// </summary>
 	public class ExampleSite : IDisposable {
 		public readonly string Url;
@@ -20,6 +21,7 @@ namespace DORLERO.Tests {
 
 		public ExampleSite() {
 			string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
+			File.Delete(Path.Combine(root, "examples/Site/App_Data/example.db"));
 			ProcessStartInfo start = new ProcessStartInfo("bash", Path.Combine(root, "examples/serve")) { UseShellExecute = false };
 			start.EnvironmentVariables["PORT"] = FreePort().ToString();
 			start.EnvironmentVariables["FASTCGI_PORT"] = FreePort().ToString();
@@ -85,16 +87,21 @@ namespace DORLERO.Tests {
 		}
 
 		[Fact]
-		public void PageCreatesTheCascadingBehavioursAndServesTheirScript() {
+		public void PageCreatesTheBehavioursAndServesTheirScripts() {
 			string page = site.Get(site.Url);
 			Assert.Contains("$create(DORLERO.Web.UI.Controls.CascadingDropDownBehavior, {\"Category\":\"City\",\"ClientStateFieldID\":\"CityCascade_ClientState\"", page);
 			Assert.Contains("\"ParentCategory\":\"Country\",\"ParentControlID\":\"Country\"", page);
+			Assert.Contains("$create(DORLERO.Web.UI.Controls.AutoSuggestBehavior, {\"CompletionInterval\":300,\"CompletionSetCount\":10,\"EnableCaching\":true,\"MinimumPrefixLength\":2", page);
+			Assert.Contains("$create(DORLERO.Web.UI.Controls.AddExtraOptionBehavior, {\"AddButtonControlID\":\"AddCityButton\",\"AddLinkControlID\":\"AddCityLink\",\"AddOptionID\":\"AddCity\",\"CancelButtonControlID\":\"CancelCityButton\",\"ClientStateFieldID\":\"CitiesAdd_ClientState\"", page);
 			Assert.NotEqual("", SqlOf(page, "City"));
+			Assert.NotEqual("", SqlOf(page, "Product", "SqlCommand"));
 			Assert.DoesNotContain("FROM City", page);
+			Assert.DoesNotContain("FROM Product", page);
 			Assert.Contains("Page types: <span id=\"PageTypes\">L,V,U,D,A,S,R</span>", page);
-			Assert.Contains(Regex.Matches(page, "src=\"(/ScriptResource.axd[^\"]*)\"").Cast<Match>(),
-				script => site.Get(site.Url.Replace("/Default.aspx", WebUtility.HtmlDecode(script.Groups[1].Value)))
-					.Contains("CascadingDropDownBehavior.registerClass('DORLERO.Web.UI.Controls.CascadingDropDownBehavior', Sys.UI.Behavior)"));
+			string[] scripts = Regex.Matches(page, "src=\"(/ScriptResource.axd[^\"]*)\"").Cast<Match>()
+				.Select(script => site.Get(site.Url.Replace("/Default.aspx", WebUtility.HtmlDecode(script.Groups[1].Value)))).ToArray();
+			foreach (string behavior in new[] { "CascadingDropDownBehavior", "AutoSuggestBehavior", "AddExtraOptionBehavior" })
+				Assert.Contains(scripts, script => script.Contains(behavior + ".registerClass('DORLERO.Web.UI.Controls." + behavior + "', Sys.UI.Behavior)"));
 		}
 
 		[Theory]
@@ -106,13 +113,36 @@ namespace DORLERO.Tests {
 				"{\"knownCategoryValues\":\"Country:" + country + ";\",\"category\":\"City\",\"sqlCommand\":\"" + sql + "\",\"displayFieldNames\":\"Name\"}"));
 		}
 
+		[Theory]
+		[InlineData("Ap", "[\"Apple juice\",\"Apple pie\",\"Apricot jam\"]")]
+		[InlineData("Zz", "[]")]
+		public void PageMethodSuggestsTheProductsThatStartWithThePrefix(string prefix, string products) {
+			string sql = SqlOf(site.Get(site.Url), "Product", "SqlCommand");
+			Assert.Equal("{\"d\":" + products + "}", site.Post(site.Url + "/GetProducts",
+				"{\"prefixText\":\"" + prefix + "\",\"count\":10,\"sqlCommand\":\"" + sql + "\"}"));
+		}
+
 		[Fact]
-		public void PostbackShowsThePostedCity() {
+		public void AddedCityIsListedAndAnEmptyNameIsRefused() {
+			string add = "{\"lookupTableName\":\"City\",\"linkFieldName\":\"\",\"displayFieldName\":\"Name\",\"displayField2Name\":\"\","
+				+ "\"parentFieldName\":\"CountryID\",\"linkFieldQuote\":\"\",\"displayFieldQuote\":\"'\",\"displayField2Quote\":\"\",\"parentFieldQuote\":\"'\","
+				+ "\"linkFieldValue\":\"\",\"displayFieldValue\":\"NAME\",\"displayField2Value\":\"\",\"parentFieldValue\":\"ES\"}";
+			string added = site.Post(site.Url + "/AddOption", add.Replace("NAME", "Bilbao"));
+			string value = Regex.Match(added, "\"name\":\"Bilbao\",\"value\":\"(\\d+)\"").Groups[1].Value;
+			Assert.NotEqual("", value);
+			Assert.Contains("{\"name\":\"Bilbao\",\"value\":\"" + value + "\"", site.Post(site.Url + "/GetItems",
+				"{\"knownCategoryValues\":\"Country:ES;\",\"category\":\"City\",\"sqlCommand\":\"" + SqlOf(site.Get(site.Url), "City") + "\",\"displayFieldNames\":\"Name\"}"));
+			Assert.Throws<WebException>(() => site.Post(site.Url + "/AddOption", add.Replace("NAME", "")));
+		}
+
+		[Fact]
+		public void PostbackShowsWhatWasPostedAndKeepsTheAddedCity() {
 			string page = site.PostBack(site.Get(site.Url), new NameValueCollection {
 				{ "CountryCascade_ClientState", "FR:::France" }, { "CityCascade_ClientState", "1:::Paris" },
-				{ "Country", "FR" }, { "City", "1" }, { "Submit", "Submit" } });
-			Assert.Contains("Posted: France (FR), Paris (1)", page);
+				{ "Country", "FR" }, { "City", "1" }, { "Product", "Apple pie" }, { "CitiesAdd_ClientState", "9" }, { "Submit", "Submit" } });
+			Assert.Contains("Posted: France (FR), Paris (1), product Apple pie, city list 9", page);
 			Assert.Contains("id=\"CityCascade_ClientState\" value=\"1:::Paris\"", page);
+			Assert.Contains("<option selected=\"selected\" value=\"9\">9</option>", page);
 		}
 	}
 }

@@ -10,6 +10,7 @@ using DORLERO.Web.UI.Controls;
 using AjaxControlToolkit.Design;
 using DORLERO.Core.Security.Cryptography;
 
+[assembly: WebResource("DORLERO.Web.UI.Controls.AddExtraOption.AddExtraOptionBehavior.js", "text/javascript")]
 
 namespace DORLERO.Web.UI.Controls {
 	[TargetControlType(typeof(DropDownList))]

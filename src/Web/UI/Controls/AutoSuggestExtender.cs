@@ -1,3 +1,5 @@
+[assembly: System.Web.UI.WebResource("DORLERO.Web.UI.Controls.AutoSuggest.AutoSuggestBehavior.js", "text/javascript")]
+
 namespace DORLERO.Web.UI.Controls {
 	using System;
 	using System.ComponentModel;
