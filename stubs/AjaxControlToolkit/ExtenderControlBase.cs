@@ -11,16 +11,11 @@ namespace AjaxControlToolkit {
 	/// with an optional hidden field that carries its client state across postbacks.
 	/// </summary>
 	public abstract class ExtenderControlBase : ExtenderControl {
-		private string clientState;
-
 		public event EventHandler ClientStateValuesLoaded;
 
 		public bool EnableClientState { get; set; }
 
-		public string ClientState {
-			get { return clientState; }
-			set { clientState = value; }
-		}
+		public string ClientState { get; set; }
 
 		public Control TargetControl {
 			get { return FindControlHelper(TargetControlID); }

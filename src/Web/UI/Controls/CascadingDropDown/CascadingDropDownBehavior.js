@@ -40,7 +40,6 @@ DORLERO.Web.UI.Controls.CascadingDropDownBehavior.prototype = {
 	},
 
 	_load: function() {
-		var list = this.get_element();
 		if (this._parentElement && !this._parentElement.value) {
 			this._fill([{ name: this._PromptText, value: '' }], 0, false);
 			return;
