@@ -86,6 +86,12 @@ namespace DORLERO.Tests {
 			return Regex.Match(page, "\\$create\\(([^;]*)\"" + property + "\":\"([^\"]*)\"[^;]*\\$get\\(\"" + listId + "\"\\)").Groups[2].Value;
 		}
 
+		/// <summary>What the cascading page method answers for the cities of a country, with the SQL the page sends.</summary>
+		string CitiesOf(string country) {
+			return site.Post(site.Url + "/GetItems", "{\"knownCategoryValues\":\"Country:" + country + ";\",\"category\":\"City\",\"sqlCommand\":\""
+				+ SqlOf(site.Get(site.Url), "City") + "\",\"displayFieldNames\":\"Name\"}");
+		}
+
 		[Fact]
 		public void PageCreatesTheBehavioursAndServesTheirScripts() {
 			string page = site.Get(site.Url);
@@ -108,9 +114,7 @@ namespace DORLERO.Tests {
 		[InlineData("FR", "[{\"name\":\"Lyon\",\"value\":\"2\",\"isDefaultValue\":false},{\"name\":\"Paris\",\"value\":\"1\",\"isDefaultValue\":false}]")]
 		[InlineData("XX", "[]")]
 		public void PageMethodAnswersTheCitiesOfACountry(string country, string cities) {
-			string sql = SqlOf(site.Get(site.Url), "City");
-			Assert.Equal("{\"d\":" + cities + "}", site.Post(site.Url + "/GetItems",
-				"{\"knownCategoryValues\":\"Country:" + country + ";\",\"category\":\"City\",\"sqlCommand\":\"" + sql + "\",\"displayFieldNames\":\"Name\"}"));
+			Assert.Equal("{\"d\":" + cities + "}", CitiesOf(country));
 		}
 
 		[Theory]
@@ -130,8 +134,7 @@ namespace DORLERO.Tests {
 			string added = site.Post(site.Url + "/AddOption", add.Replace("NAME", "Bilbao"));
 			string value = Regex.Match(added, "\"name\":\"Bilbao\",\"value\":\"(\\d+)\"").Groups[1].Value;
 			Assert.NotEqual("", value);
-			Assert.Contains("{\"name\":\"Bilbao\",\"value\":\"" + value + "\"", site.Post(site.Url + "/GetItems",
-				"{\"knownCategoryValues\":\"Country:ES;\",\"category\":\"City\",\"sqlCommand\":\"" + SqlOf(site.Get(site.Url), "City") + "\",\"displayFieldNames\":\"Name\"}"));
+			Assert.Contains("{\"name\":\"Bilbao\",\"value\":\"" + value + "\"", CitiesOf("ES"));
 			Assert.Throws<WebException>(() => site.Post(site.Url + "/AddOption", add.Replace("NAME", "")));
 		}
 
