@@ -121,6 +121,18 @@ namespace DORLERO.Tests {
 			Assert.Equal(valid, IsValid(validator, new FileUpload(), fileName));
 		}
 
+		[Fact]
+		public void FileTypeValidatorNamesOnlyTheFileOfThisPostback() {
+			FileTypeValidator first = new FileTypeValidator { ErrorMessage = "not allowed: ", ProhibitedFileTypes = "exe" };
+			ViewStateCall(first, "TrackViewState");
+			Assert.False(IsValid(first, new FileUpload(), "bad.exe"));
+			FileTypeValidator second = new FileTypeValidator { ErrorMessage = "not allowed: ", ProhibitedFileTypes = "exe" };
+			ViewStateCall(second, "TrackViewState");
+			ViewStateCall(second, "LoadViewState", ViewStateCall(first, "SaveViewState"));
+			Assert.False(IsValid(second, new FileUpload(), "other.exe"));
+			Assert.Equal("not allowed: other.exe", second.ErrorMessage);
+		}
+
 		[Theory]
 		[InlineData(1, null, true)]
 		[InlineData(2, null, false)]
@@ -157,6 +169,13 @@ namespace DORLERO.Tests {
 			} finally {
 				HttpContext.Current = null;
 			}
+		}
+
+		/// <summary>
+		/// Calls a control's protected view-state method, as the page does between requests.
+		/// </summary>
+		static object ViewStateCall(Control control, string method, params object[] args) {
+			return control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, args);
 		}
 
 		class Upload : SimpleWorkerRequest {

@@ -659,6 +659,21 @@ namespace DORLERO.Web.UI.WebControls
         /// </summary>
         private string  strProhibitedFileTypes = string.Empty;
 
+        /// <summary>
+        /// 页面设置的错误信息，不含文件名
+        /// </summary>
+        private string strErrorMessage;
+
+        protected override object SaveViewState()
+        {
+            if (strErrorMessage == null)
+                return base.SaveViewState();
+            string strMessage = this.ErrorMessage;
+            this.ErrorMessage = strErrorMessage;
+            object objState = base.SaveViewState();
+            this.ErrorMessage = strMessage;
+            return objState;
+        }
 
         // 添加服务器端验证函数
         protected override bool EvaluateIsValid()
@@ -672,8 +687,10 @@ namespace DORLERO.Web.UI.WebControls
             //获取上传文件名
             string strTempFileName = File.FileName;
 
-            // Every evaluation of an uploaded file appends its HTML-encoded name to ErrorMessage.
-            this.ErrorMessage += HttpUtility.HtmlEncode(strTempFileName);
+            // ErrorMessage is the message as the page set it followed by the HTML-encoded name of this upload;
+            // SaveViewState keeps the name out of view state.
+            if (strErrorMessage == null) strErrorMessage = this.ErrorMessage;
+            this.ErrorMessage = strErrorMessage + HttpUtility.HtmlEncode(strTempFileName);
             // The extension is the text after the last ".", with no dot included. A name whose
             // only dot is at position 0, such as ".htaccess", gets an empty extension.
             string strExtName = (strTempFileName.LastIndexOf(".") > 0 ? strTempFileName.Substring(strTempFileName.LastIndexOf(".") + 1) : string.Empty);
