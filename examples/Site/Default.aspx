@@ -98,7 +98,7 @@
 	}
 
 	protected void Submit_Click(object sender, EventArgs e) {
-		Posted.Text = "Posted: " + Country.SelectedItem.Text + " (" + Country.SelectedValue + "), " + City.SelectedItem.Text + " (" + City.SelectedValue + ")"
+		Posted.Text = !IsValid ? "" : "Posted: " + Country.SelectedItem.Text + " (" + Country.SelectedValue + "), " + City.SelectedItem.Text + " (" + City.SelectedValue + ")"
 			+ ", product " + Product.Text + ", city list " + Cities.SelectedValue;
 	}
 </script>

@@ -146,6 +146,9 @@ namespace DORLERO.Tests {
 			Assert.Contains("Posted: France (FR), Paris (1), product Apple pie, city list 9", page);
 			Assert.Contains("id=\"CityCascade_ClientState\" value=\"1:::Paris\"", page);
 			Assert.Contains("<option selected=\"selected\" value=\"9\">9</option>", page);
+			page = site.PostBack(page, new NameValueCollection { { "When", "2020/13/45" }, { "Submit", "Submit" } });
+			Assert.Contains("Not a date", page);
+			Assert.DoesNotContain("Posted:", page);
 		}
 	}
 }
