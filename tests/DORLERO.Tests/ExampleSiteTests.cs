@@ -103,6 +103,7 @@ namespace DORLERO.Tests {
 			Assert.NotEqual("", SqlOf(page, "Product", "SqlCommand"));
 			Assert.DoesNotContain("FROM City", page);
 			Assert.DoesNotContain("FROM Product", page);
+			Assert.DoesNotContain("example key", Encoding.UTF8.GetString(Convert.FromBase64String(Regex.Match(page, "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value)));
 			Assert.Contains("Page types: <span id=\"PageTypes\">L,V,U,D,A,S,R</span>", page);
 			string[] scripts = Regex.Matches(page, "src=\"(/ScriptResource.axd[^\"]*)\"").Cast<Match>()
 				.Select(script => site.Get(site.Url.Replace("/Default.aspx", WebUtility.HtmlDecode(script.Groups[1].Value)))).ToArray();

@@ -16,12 +16,14 @@ namespace DORLERO.Tests {
 
 			XmlDocument document = new XmlDocument();
 			document.LoadXml("<countries><country name='France' value='FR'><city name='Paris'/><city name='Lyon' value='LY'/></country>"
-				+ "<country name='Spain'><city name='Madrid'/></country></countries>");
+				+ "<country name='Spain'><city name='Madrid'/></country><country name=\"Côte d'Ivoire\"><city name='Abidjan'/></country></countries>");
 			string[] hierarchy = { "country" };
 			Assert.Equal(new[] { "Paris=Paris", "Lyon=LY" }, CascadingDropDown.QuerySimpleCascadingDropDownDocument(document, hierarchy, known, "City")
 				.Select(item => item.name + "=" + item.value));
 			known["country"] = "Spain";
 			Assert.Equal("Madrid", CascadingDropDown.QuerySimpleCascadingDropDownDocument(document, hierarchy, known, "city").Single().value);
+			known["country"] = "Côte d'Ivoire";
+			Assert.Equal("Abidjan", CascadingDropDown.QuerySimpleCascadingDropDownDocument(document, hierarchy, known, "city").Single().value);
 
 			Assert.Throws<ArgumentNullException>(() => CascadingDropDown.ParseKnownCategoryValuesString(null));
 			Assert.Throws<ArgumentNullException>(() => CascadingDropDown.QuerySimpleCascadingDropDownDocument(document, hierarchy, known, null));

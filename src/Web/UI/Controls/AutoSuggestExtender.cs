@@ -118,17 +118,18 @@ namespace DORLERO.Web.UI.Controls {
         }
 
         /// <summary>
-        /// 加密 SqlCommand 使用的密钥
+        /// 加密 SqlCommand 使用的密钥，不保存在 ViewState 中
         /// </summary>
         public string EncryptKey
         {
             get
             {
-                if (ViewState["EncryptKey"] != null) return (string)ViewState["EncryptKey"];
+                if (strEncryptKey != null) return strEncryptKey;
                 return string.Empty;
             }
-            set { ViewState["EncryptKey"] = value; }
+            set { strEncryptKey = value; }
         }
+        private string strEncryptKey;
 
         /// <summary>
         /// 加密参数，并触发相关的方法

@@ -169,8 +169,6 @@ namespace DORLERO.Web.UI.Controls {
 			}
 			set {
 				strEncryptKey = value;
-				
-				ViewState["EncryptKey"] = strEncryptKey;
 			}
 		}
 		
@@ -204,7 +202,10 @@ namespace DORLERO.Web.UI.Controls {
 			string xpath = "/" + document.DocumentElement.Name;
 			foreach (string str2 in documentHierarchy) {
 				if (knownCategoryValuesDictionary.ContainsKey(str2)) {
-					xpath = xpath + string.Format(CultureInfo.CurrentCulture, "/{0}[(@name and @value='{1}') or (@name='{1}' and not(@value))]", new object[] { str2, knownCategoryValuesDictionary[str2] });
+					// The value goes in as an XPath string literal; one with a ' is joined with concat
+					string value = knownCategoryValuesDictionary[str2];
+					value = value.Contains("'") ? "concat('" + value.Replace("'", "', \"'\", '") + "')" : "'" + value + "'";
+					xpath = xpath + string.Format(CultureInfo.CurrentCulture, "/{0}[(@name and @value={1}) or (@name={1} and not(@value))]", new object[] { str2, value });
 				}
 			}
 			xpath = xpath + "/" + category.ToLowerInvariant();
