@@ -38,9 +38,13 @@ namespace DORLERO.Tests {
 		[InlineData("", "<a href=\"http://x/\">Go</a>")]
 		public void ImageHyperLinkRendersItsImageOnlyWhenItHasOne(string imageUrl, string html) {
 			ImageHyperLink link = new ImageHyperLink { NavigateUrl = "http://x/", Text = "Go", ImageUrl = imageUrl };
+			bool preRendered = false;
+			link.PreRender += delegate { preRendered = true; };
+			CallProtected(link, "OnPreRender", EventArgs.Empty);
 			StringWriter writer = new StringWriter();
 			link.RenderControl(new HtmlTextWriter(writer));
 			Assert.Equal(html, writer.ToString());
+			Assert.True(preRendered);
 		}
 
 		[Theory]
@@ -49,11 +53,13 @@ namespace DORLERO.Tests {
 		[InlineData("USDateValidator", "", true)]
 		[InlineData("DateValidator", "2000/02/29", true)]
 		[InlineData("DateValidator", "1900/02/29", false)]
+		[InlineData("DateValidator", "２０２０/０１/０１", false)]
 		[InlineData("EuroDateValidator", "31/12/2020", true)]
 		[InlineData("EuroDateValidator", "12/31/2020", false)]
 		[InlineData("TimeValidator", "23:59:59", true)]
 		[InlineData("TimeValidator", "9:05", true)]
 		[InlineData("TimeValidator", "24:00", false)]
+		[InlineData("TimeValidator", "１２:３０", false)]
 		[InlineData("TimeValidator", "", true)]
 		[InlineData("USPhoneValidator", "555-123-4567", true)]
 		[InlineData("USPhoneValidator", "055-123-4567", false)]
@@ -67,9 +73,11 @@ namespace DORLERO.Tests {
 		[InlineData("CreditCardValidator", "4111-1111 1111-1111", true)]
 		[InlineData("CreditCardValidator", "4111111111111112", false)]
 		[InlineData("CreditCardValidator", "0000000000000b", false)]
+		[InlineData("CreditCardValidator", "４１１１１１１１１１１１１１１１", false)]
 		[InlineData("CreditCardValidator", "", true)]
 		[InlineData("EmailValidator", "a.b@c.com", true)]
 		[InlineData("EmailValidator", "a.b.com", false)]
+		[InlineData("EmailValidator", "x a.b@c.com y", false)]
 		[InlineData("EmailValidator", "", true)]
 		[InlineData("GUIDValidator", "0f8fad5b-d9cb-469f-a165-70867728950e", true)]
 		[InlineData("GUIDValidator", "0f8fad5b-d9cb-469f-a165-70867728950z", false)]
@@ -124,11 +132,11 @@ namespace DORLERO.Tests {
 		[Fact]
 		public void FileTypeValidatorNamesOnlyTheFileOfThisPostback() {
 			FileTypeValidator first = new FileTypeValidator { ErrorMessage = "not allowed: ", ProhibitedFileTypes = "exe" };
-			ViewStateCall(first, "TrackViewState");
+			CallProtected(first, "TrackViewState");
 			Assert.False(IsValid(first, new FileUpload(), "bad.exe"));
 			FileTypeValidator second = new FileTypeValidator { ErrorMessage = "not allowed: ", ProhibitedFileTypes = "exe" };
-			ViewStateCall(second, "TrackViewState");
-			ViewStateCall(second, "LoadViewState", ViewStateCall(first, "SaveViewState"));
+			CallProtected(second, "TrackViewState");
+			CallProtected(second, "LoadViewState", CallProtected(first, "SaveViewState"));
 			Assert.False(IsValid(second, new FileUpload(), "other.exe"));
 			Assert.Equal("not allowed: other.exe", second.ErrorMessage);
 		}
@@ -172,9 +180,9 @@ namespace DORLERO.Tests {
 		}
 
 		/// <summary>
-		/// Calls a control's protected view-state method, as the page does between requests.
+		/// Calls a control's protected method, as the page does during and between requests.
 		/// </summary>
-		static object ViewStateCall(Control control, string method, params object[] args) {
+		static object CallProtected(Control control, string method, params object[] args) {
 			return control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, args);
 		}
 

@@ -167,7 +167,7 @@ namespace DORLERO.Web.UI.WebControls
             }
             // An optional trailing time of the form h:m or h:m:s is allowed, but its values are not
             // range-checked.
-            Regex regexp = new Regex(@"^(?<month>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<day>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<year>\d{1,4})(\s\d{1,2}:\d{1,2}(:\d{1,2})?)?\s*$");
+            Regex regexp = new Regex(@"^(?<month>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<day>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<year>\d{1,4})(\s\d{1,2}:\d{1,2}(:\d{1,2})?)?\s*$", RegexOptions.ECMAScript);
             return checkdate(regexp, Str);
         }
     }
@@ -190,7 +190,7 @@ namespace DORLERO.Web.UI.WebControls
             {
                 return true;
             }
-            Regex regexp = new Regex(@"^(?<year>\d{1,4})" + Regex.Escape(DateSeparator) + @"(?<month>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<day>\d{1,2})(\s\d{1,2}:\d{1,2}(:\d{1,2})?)?\s*$");
+            Regex regexp = new Regex(@"^(?<year>\d{1,4})" + Regex.Escape(DateSeparator) + @"(?<month>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<day>\d{1,2})(\s\d{1,2}:\d{1,2}(:\d{1,2})?)?\s*$", RegexOptions.ECMAScript);
             return checkdate(regexp, Str);
         }
     }
@@ -213,7 +213,7 @@ namespace DORLERO.Web.UI.WebControls
             {
                 return true;
             }
-            Regex regexp = new Regex(@"^(?<day>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<month>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<year>\d{1,4})(\s\d{1,2}:\d{1,2}(:\d{1,2})?)?\s*$");
+            Regex regexp = new Regex(@"^(?<day>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<month>\d{1,2})" + Regex.Escape(DateSeparator) + @"(?<year>\d{1,4})(\s\d{1,2}:\d{1,2}(:\d{1,2})?)?\s*$", RegexOptions.ECMAScript);
             return checkdate(regexp, Str);
         }
     }
@@ -238,7 +238,7 @@ namespace DORLERO.Web.UI.WebControls
             }
             // First try h:m:s, then fall back to h:m. Hours must be 0 to 23 and minutes and
             // seconds 0 to 59, so "24:00" fails.
-            Regex regexp = new Regex(@"(^(?<hour>\d{1,2}):(?<mins>\d{1,2}):(?<sec>\d{1,2})$)");
+            Regex regexp = new Regex(@"(^(?<hour>\d{1,2}):(?<mins>\d{1,2}):(?<sec>\d{1,2})$)", RegexOptions.ECMAScript);
             Match found = regexp.Match(Str);
             if (found.Success == true)
             {
@@ -252,7 +252,7 @@ namespace DORLERO.Web.UI.WebControls
             }
             else
             {
-                regexp = new Regex(@"^(?<hour>\d{1,2}):(?<mins>\d{1,2})$");
+                regexp = new Regex(@"^(?<hour>\d{1,2}):(?<mins>\d{1,2})$", RegexOptions.ECMAScript);
                 found = regexp.Match(Str);
                 if (found.Success == true)
                 {
@@ -390,9 +390,9 @@ namespace DORLERO.Web.UI.WebControls
 
             Str = Str.Replace(" ", "");
 
-            // The whole stripped string must be 13 to 16 digits, since every character goes into
-            // the sum.
-            Regex regexp = new Regex(@"^\d{13,16}$");
+            // The whole stripped string must be 13 to 16 digits 0 to 9, since every character goes
+            // into the sum.
+            Regex regexp = new Regex(@"^\d{13,16}$", RegexOptions.ECMAScript);
 
 
             Match found = regexp.Match(Str);
@@ -461,7 +461,7 @@ namespace DORLERO.Web.UI.WebControls
 
             // 验证邮件地址
 
-             Regex regexp = new Regex(@"\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+             Regex regexp = new Regex(@"^\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
 
 
              if (string.IsNullOrEmpty(Str)) //如果为空,直接返回真

@@ -160,6 +160,8 @@ namespace DORLERO.Web.UI.WebControls
 
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
+
             // The image is added again only when ImageUrl is set, so a link with no image renders
             // just its text.
             hyperLink.Controls.Clear();
