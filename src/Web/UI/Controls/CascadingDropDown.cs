@@ -165,7 +165,7 @@ namespace DORLERO.Web.UI.Controls {
 		///<summary>strEncryptKey.</summary>
 		public string EncryptKey {
 			get {
-				return (strEncryptKey != string.Empty)? strEncryptKey: ViewState["EncryptKey"] as string;
+				return strEncryptKey;
 			}
 			set {
 				strEncryptKey = value;
