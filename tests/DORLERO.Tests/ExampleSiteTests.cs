@@ -52,8 +52,13 @@ namespace DORLERO.Tests {
 			}
 		}
 
+		/// <summary>The page's view state field, as the browser posts it back.</summary>
+		public static string ViewStateOf(string page) {
+			return Regex.Match(page, "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value;
+		}
+
 		public string PostBack(string page, NameValueCollection form) {
-			form["__VIEWSTATE"] = Regex.Match(page, "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value;
+			form["__VIEWSTATE"] = ViewStateOf(page);
 			using (WebClient client = new WebClient())
 				return Encoding.UTF8.GetString(client.UploadValues(Url, form));
 		}
@@ -103,7 +108,7 @@ namespace DORLERO.Tests {
 			Assert.NotEqual("", SqlOf(page, "Product", "SqlCommand"));
 			Assert.DoesNotContain("FROM City", page);
 			Assert.DoesNotContain("FROM Product", page);
-			Assert.DoesNotContain("example key", Encoding.UTF8.GetString(Convert.FromBase64String(Regex.Match(page, "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value)));
+			Assert.DoesNotContain("example key", Encoding.UTF8.GetString(Convert.FromBase64String(ExampleSite.ViewStateOf(page))));
 			Assert.Contains("Page types: <span id=\"PageTypes\">L,V,U,D,A,S,R</span>", page);
 			string[] scripts = Regex.Matches(page, "src=\"(/ScriptResource.axd[^\"]*)\"").Cast<Match>()
 				.Select(script => site.Get(site.Url.Replace("/Default.aspx", WebUtility.HtmlDecode(script.Groups[1].Value)))).ToArray();
