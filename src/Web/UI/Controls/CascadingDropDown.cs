@@ -177,10 +177,10 @@ namespace DORLERO.Web.UI.Controls {
 				throw new ArgumentNullException("knownCategoryValues");
 			}
 			StringDictionary dictionary = new StringDictionary();
-			foreach (string str2 in knownCategoryValues.Split(new char[] { ';' })) {
-				string[] strArray2 = str2.Split(new char[] { ':' });
-				if (2 == strArray2.Length) {
-					dictionary.Add(strArray2[0].ToLowerInvariant(), strArray2[1]);
+			foreach (string knownCategoryValue in knownCategoryValues.Split(';')) {
+				string[] categoryAndValue = knownCategoryValue.Split(':');
+				if (2 == categoryAndValue.Length) {
+					dictionary.Add(categoryAndValue[0].ToLowerInvariant(), categoryAndValue[1]);
 				}
 			}
 			return dictionary;
@@ -200,21 +200,21 @@ namespace DORLERO.Web.UI.Controls {
 				throw new ArgumentNullException("category");
 			}
 			string xpath = "/" + document.DocumentElement.Name;
-			foreach (string str2 in documentHierarchy) {
-				if (knownCategoryValuesDictionary.ContainsKey(str2)) {
+			foreach (string level in documentHierarchy) {
+				if (knownCategoryValuesDictionary.ContainsKey(level)) {
 					// The value goes in as an XPath string literal; one with a ' is joined with concat
-					string value = knownCategoryValuesDictionary[str2];
+					string value = knownCategoryValuesDictionary[level];
 					value = value.Contains("'") ? "concat('" + value.Replace("'", "', \"'\", '") + "')" : "'" + value + "'";
-					xpath = xpath + string.Format(CultureInfo.CurrentCulture, "/{0}[(@name and @value={1}) or (@name={1} and not(@value))]", new object[] { str2, value });
+					xpath = xpath + string.Format(CultureInfo.CurrentCulture, "/{0}[(@name and @value={1}) or (@name={1} and not(@value))]", level, value);
 				}
 			}
 			xpath = xpath + "/" + category.ToLowerInvariant();
 			List<CascadingDropDownNameValue> list = new List<CascadingDropDownNameValue>();
 			foreach (XmlNode node in document.SelectNodes(xpath)) {
-				string str3 = node.Attributes.GetNamedItem("name").Value;
-				XmlNode namedItem = node.Attributes.GetNamedItem("value");
-				string str4 = (namedItem != null) ? namedItem.Value : str3;
-				list.Add(new CascadingDropDownNameValue(str3, str4));
+				string name = node.Attributes.GetNamedItem("name").Value;
+				XmlNode valueAttribute = node.Attributes.GetNamedItem("value");
+				string value = (valueAttribute != null) ? valueAttribute.Value : name;
+				list.Add(new CascadingDropDownNameValue(name, value));
 			}
 			return list.ToArray();
 		}
