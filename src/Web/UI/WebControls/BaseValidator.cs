@@ -160,7 +160,7 @@ namespace DORLERO.Web.UI.WebControls
         protected override bool EvaluateIsValid()
         {
             String Str;
-            Str = TxtBox.Text.ToString();
+            Str = TxtBox.Text;
             if (string.IsNullOrEmpty(Str)) //如果为空,直接返回真
             {
                 return true;
@@ -185,7 +185,7 @@ namespace DORLERO.Web.UI.WebControls
         protected override bool EvaluateIsValid()
         {
             String Str;
-            Str = TxtBox.Text.ToString();
+            Str = TxtBox.Text;
             if (string.IsNullOrEmpty(Str)) //如果为空,直接返回真
             {
                 return true;
@@ -208,7 +208,7 @@ namespace DORLERO.Web.UI.WebControls
         protected override bool EvaluateIsValid()
         {
             String Str;
-            Str = TxtBox.Text.ToString();
+            Str = TxtBox.Text;
             if (string.IsNullOrEmpty(Str)) //如果为空,直接返回真
             {
                 return true;
@@ -231,7 +231,7 @@ namespace DORLERO.Web.UI.WebControls
         protected override bool EvaluateIsValid()
         {
             String Str;
-            Str = TxtBox.Text.ToString();
+            Str = TxtBox.Text;
             if (string.IsNullOrEmpty(Str)) //如果为空,直接返回真
             {
                 return true;
@@ -285,7 +285,7 @@ namespace DORLERO.Web.UI.WebControls
         {
             String Str;
 
-            Str = TxtBox.Text.ToString();
+            Str = TxtBox.Text;
 
             //验证美国电话格式
             Regex regexp = new Regex(@"^(([1-9]\d{2}(-| )))[1-9]\d{2}(-| )\d{4}$");
@@ -312,7 +312,7 @@ namespace DORLERO.Web.UI.WebControls
         {
             String Str;
 
-            Str = TxtBox.Text.ToString();
+            Str = TxtBox.Text;
 
             Regex regexp = new Regex(@"^\d{5}((-| )\d{4})?$");
 
@@ -338,7 +338,7 @@ namespace DORLERO.Web.UI.WebControls
         {
             String Str;
 
-            Str = TxtBox.Text.ToString();
+            Str = TxtBox.Text;
             if (string.IsNullOrEmpty(Str)) //如果为空,直接返回真
             {
                 return true;
@@ -368,16 +368,13 @@ namespace DORLERO.Web.UI.WebControls
         {
             String Str;
 
-            Str = TxtBox.Text.ToString();
+            Str = TxtBox.Text;
 
             //以下是Luhn算法
 
             bool alt = true;
 
             int total = 0;
-
-            String wrkStr;
-
 
             if (string.IsNullOrEmpty(Str)) //如果为空,直接返回真
             {
@@ -413,7 +410,7 @@ namespace DORLERO.Web.UI.WebControls
                 }
                 for (int iCount = 0; iCount < Str.Length; iCount++)
                 {
-                    int wrkInt = Str.ToCharArray()[iCount] - '0';
+                    int wrkInt = Str[iCount] - '0';
 
                     if (alt == true)
                     {
@@ -457,7 +454,7 @@ namespace DORLERO.Web.UI.WebControls
         {
             String Str;
 
-            Str = TxtBox.Text.ToString();
+            Str = TxtBox.Text;
 
             // 验证邮件地址
 
@@ -488,7 +485,7 @@ namespace DORLERO.Web.UI.WebControls
         {
             String Str;
 
-            Str = TxtBox.Text.ToString();
+            Str = TxtBox.Text;
             if (string.IsNullOrEmpty(Str)) //如果为空,直接返回真
             {
                 return true;
@@ -591,16 +588,16 @@ namespace DORLERO.Web.UI.WebControls
                 return true;
             }
 
-            double intValue;
+            double dValue;
 
-            if (double.TryParse(Str,out intValue))
+            if (double.TryParse(Str,out dValue))
             {
 
                 // A null bound is not checked, and both bounds are inclusive: with a minimum of 1,
                 // the value 1 passes and 0.5 fails.
                 if (MinimumValue != null)
                 {
-                    if ((double)intValue < (int)MinimumValue)
+                    if (dValue < (int)MinimumValue)
                     {
                         
                         return false;
@@ -609,7 +606,7 @@ namespace DORLERO.Web.UI.WebControls
 
                 if (MaximumValue != null)
                 {
-                    if ((double)intValue > (int)MaximumValue)
+                    if (dValue > (int)MaximumValue)
                     {
                         return false;
                     }
@@ -696,20 +693,20 @@ namespace DORLERO.Web.UI.WebControls
             string strExtName = (strTempFileName.LastIndexOf(".") > 0 ? strTempFileName.Substring(strTempFileName.LastIndexOf(".") + 1) : string.Empty);
 
             //验证禁止上传文件的类型
-            string[] strExtName2;
+            string[] arrFileTypes;
             // The prohibited list is checked first, so an extension in both lists is rejected.
             // Entries are compared case-insensitively and are not trimmed, so "jpg, png" holds "
             // png".
-            strExtName2 = strProhibitedFileTypes.Split(',');
-            foreach (string strTempValue in strExtName2)
+            arrFileTypes = strProhibitedFileTypes.Split(',');
+            foreach (string strTempValue in arrFileTypes)
             {
                 if (string.Compare(strTempValue, strExtName, true) == 0)
                     return false;
             }
 
             //验证允许上传文件的类型
-            strExtName2 = strAllowFileTypes.Split(',');
-            foreach (string strTempValue in strExtName2)
+            arrFileTypes = strAllowFileTypes.Split(',');
+            foreach (string strTempValue in arrFileTypes)
             {
                 if (string.Compare(strTempValue, strExtName, true) == 0)
                     return true;
