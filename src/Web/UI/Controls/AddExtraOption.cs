@@ -19,7 +19,7 @@ namespace DORLERO.Web.UI.Controls {
 	[Designer(typeof(AddExtraOptionDesigner))]
 	public class AddExtraOptionExtender : ExtenderControlBase {
 		public AddExtraOptionExtender() {
-			ClientStateValuesLoaded += new EventHandler(AddExtraOptionExtender_ClientStateValuesAdded);
+			ClientStateValuesLoaded += new EventHandler(AddExtraOptionExtender_ClientStateValuesLoaded);
 
 			EnableClientState = true;
 		}
@@ -48,7 +48,7 @@ namespace DORLERO.Web.UI.Controls {
 		private const string strParentFieldMessage = "ParentFieldErrorMessage";
 
 		private const string strServicePath = "ServicePath";
-		private const string strServiceName = "ServiceMethod";
+		private const string strServiceMethod = "ServiceMethod";
 
 		/// <summary>
 		/// The link field TextBox control ID
@@ -320,10 +320,10 @@ namespace DORLERO.Web.UI.Controls {
 		[Description("The web server method name")]
 		public string ServiceMethod {
 			get {
-				return GetPropertyValue<string>(strServiceName, string.Empty);
+				return GetPropertyValue<string>(strServiceMethod, string.Empty);
 			}
 			set {
-				SetPropertyValue<string>(strServiceName, value);
+				SetPropertyValue<string>(strServiceMethod, value);
 			}
 		}
 
@@ -337,7 +337,7 @@ namespace DORLERO.Web.UI.Controls {
 			set { ClientState = value; }
 		}
 
-		private void AddExtraOptionExtender_ClientStateValuesAdded(object sender, EventArgs e) {
+		private void AddExtraOptionExtender_ClientStateValuesLoaded(object sender, EventArgs e) {
 			DropDownList list = (DropDownList)TargetControl;
 			if (!string.IsNullOrEmpty(ClientState)) {
 				list.Items.Clear();
