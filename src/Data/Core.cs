@@ -207,17 +207,17 @@ namespace DORLERO.Data {
 							new Regex(pattern,
 								RegexOptions.IgnoreCase | RegexOptions.Compiled);
 						Match m = rxDs.Match(dataSourcePath);
-						string dataSourceDir2;
+						string dataSourceDir;
 						string newPath;
 						if (m.Success) {
-							dataSourceDir2 = m.Groups[2].Value;
+							dataSourceDir = m.Groups[2].Value;
 							string serverMapPath =
 								System.Web.HttpContext.Current.Server.MapPath("~/" +
-								dataSourceDir2);
+								dataSourceDir);
 							newPath = dataSourcePath.Substring(0,
 								m.Groups[1].Index) + serverMapPath +
 								dataSourcePath.Substring(m.Groups[2].Index +
-								dataSourceDir2.Length);
+								dataSourceDir.Length);
 						} else {
 							newPath = dataSourcePath;
 						}

@@ -41,8 +41,7 @@ namespace DORLERO.Data {
         /// <returns>返回统计记录总数的 SQL 语句</returns>
         public string GetCountSqlCommand(Table table, string whereClause)
         {
-            string sSql = string.Empty;
-            sSql = "SELECT COUNT(*) FROM " + table.TableName;
+            string sSql = "SELECT COUNT(*) FROM " + table.TableName;
 			string filter = table.DefaultFilter;
 			if (whereClause != string.Empty) {
 				if (filter != string.Empty)
